@@ -16,6 +16,34 @@ namespace firmware_dl
              szdesip= new byte[20];
         }
     }
+    public unsafe struct VCI_BOARD_INFO
+    {
+        public UInt16 hw_Version, fw_Version, dr_Version, in_Version, irq_Num;
+        public byte can_Num;
+        public fixed byte str_Serial_Num[20];
+        public fixed byte str_hw_Type[40];
+        public fixed UInt16 Reserved[4];
+    }
+    public unsafe struct VCI_CAN_OBJ
+    {
+        public UInt32 ID, TimeStamp;
+        public byte TimeFlag, SendType, RemoteFlag, ExternFlag, DataLen;
+        public fixed byte Data[8];
+        public fixed byte Reserved[3];
+    }
+    public struct VCI_INIT_CONFIG
+    {
+        public UInt32 AccCode, AccMask, Reserved;
+        public byte Filter, Timing0, Timing1, Mode;
+    }
+    public unsafe struct VCI_BOARD_INFO1
+    {
+        public UInt16 hw_Version, fw_Version, dr_Version, in_Version, irq_Num;
+        public byte can_Num, Reserved;
+        public fixed byte str_Serial_Num[8];
+        public fixed byte str_hw_Type[16];
+        public fixed byte str_Usb_Serial[16];
+    }
   public class Can
   {
         [DllImport("controlcan.dll")]
