@@ -81,6 +81,8 @@ namespace firmware_dl
         public static ICryptoTransform CreateWeakEncryptor(this DESCryptoServiceProvider cryptoProvider, byte[] key, byte[] iv)
         {
             var methodInfo = cryptoProvider.GetType().GetMethod("_NewEncryptor", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            if (methodInfo == null)
+                return SetWeakKey(cryptoProvider.CreateEncryptor(cryptoProvider.Key, iv), key);
             object[] parameters = new object[] {key,
             cryptoProvider.Mode,iv, cryptoProvider.FeedbackSize,0 };
             var cryptoTransform = methodInfo.Invoke(cryptoProvider, parameters) as ICryptoTransform;
@@ -96,6 +98,8 @@ namespace firmware_dl
         public static ICryptoTransform CreateWeakDecryptor(this DESCryptoServiceProvider cryptoProvider, byte[] key, byte[] iv)
         {
             var methodInfo = cryptoProvider.GetType().GetMethod("_NewEncryptor", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            if (methodInfo == null)
+                return SetWeakKey(cryptoProvider.CreateDecryptor(cryptoProvider.Key, iv), key);
             object[] parameters = new object[] {key,
             cryptoProvider.Mode,iv, cryptoProvider.FeedbackSize,1 };
             var cryptoTransform = methodInfo.Invoke(cryptoProvider, parameters) as ICryptoTransform;
@@ -106,6 +110,11 @@ namespace firmware_dl
         public static ICryptoTransform CreateWeakDecryptor(this DESCryptoServiceProvider cryptoProvider)
         {
             return CreateWeakDecryptor(cryptoProvider, cryptoProvider.Key, cryptoProvider.IV);
+        }
+        static ICryptoTransform SetWeakKey(ICryptoTransform cryptoTransform, byte[] key)
+        {
+            cryptoTransform.GetType().GetMethod("SetKey", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(cryptoTransform, new object[] { key });
+            return cryptoTransform;
         }
         #endregion
     }
