@@ -17,11 +17,14 @@ namespace firmware_dl
             Assert.Empty(bin.ReadBin(10, 4));
             Assert.Null(bin.ReadBin(11, 4));
             bin.Close();
-            File.Delete(path);
 
-            FileBin missing = new FileBin(path);
+            FileBin missing = new FileBin(path + ".none");
             Assert.Equal(0, missing.FWBinSize);
             Assert.Null(missing.ReadBin(0, 4));
+            missing.Open(path);
+            Assert.Equal(10, missing.FWBinSize);
+            missing.Close();
+            File.Delete(path);
         }
     }
 }
