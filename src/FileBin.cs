@@ -36,6 +36,7 @@ namespace firmware_dl
             if (fsBin != null)
             {
                 fsBin.Close();
+                fsBin = null;
             }
         }
 

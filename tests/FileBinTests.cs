@@ -17,6 +17,9 @@ namespace firmware_dl
             Assert.Empty(bin.ReadBin(10, 4));
             Assert.Null(bin.ReadBin(11, 4));
             bin.Close();
+            bin.Open(path);
+            Assert.Equal(new byte[] { 1, 2 }, bin.ReadBin(0, 2));
+            bin.Close();
 
             FileBin missing = new FileBin(path + ".none");
             Assert.Equal(0, missing.FWBinSize);
