@@ -51,10 +51,9 @@ namespace firmware_dl
             byte[] key2 = key.Skip(8).Take(8).ToArray();
             byte[] key3 = key.Skip(16).Take(8).ToArray();
 
-            byte[] label1 = Encrypt(input, key1, Util.hexStringtoBytes("0000000000000000"));
-            byte[] label2 = Decrypt(label1, key2, label1);
-            byte[] label3 = Encrypt(label2, key3, label1);
-            return label3;
+            byte[] encrypted = Encrypt(input, key1, Util.hexStringtoBytes("0000000000000000"));
+            byte[] decrypted = Decrypt(encrypted, key2, encrypted);
+            return Encrypt(decrypted, key3, encrypted);
         }
 
         public static byte[] ecrypt3Byte16(byte[] input, byte[] key)
@@ -64,10 +63,8 @@ namespace firmware_dl
             byte[] bt1 = input.Take(8).ToArray();
             byte[] bt2 = input.Skip(8).Take(8).ToArray();
 
-            byte[] r1 = ecrypt3(bt1, key);
-            byte[] r2 = ecrypt3(bt2, key);
-            list.AddRange(r1);
-            list.AddRange(r2);
+            list.AddRange(ecrypt3(bt1, key));
+            list.AddRange(ecrypt3(bt2, key));
             return list.ToArray();
         }
         /// <summary>
@@ -85,9 +82,7 @@ namespace firmware_dl
                 return SetWeakKey(cryptoProvider.CreateEncryptor(cryptoProvider.Key, iv), key);
             object[] parameters = new object[] {key,
             cryptoProvider.Mode,iv, cryptoProvider.FeedbackSize,0 };
-            var cryptoTransform = methodInfo.Invoke(cryptoProvider, parameters) as ICryptoTransform;
-
-            return cryptoTransform;
+            return methodInfo.Invoke(cryptoProvider, parameters) as ICryptoTransform;
         }
 
         public static ICryptoTransform CreateWeakEncryptor(this DESCryptoServiceProvider cryptoProvider)
@@ -102,9 +97,7 @@ namespace firmware_dl
                 return SetWeakKey(cryptoProvider.CreateDecryptor(cryptoProvider.Key, iv), key);
             object[] parameters = new object[] {key,
             cryptoProvider.Mode,iv, cryptoProvider.FeedbackSize,1 };
-            var cryptoTransform = methodInfo.Invoke(cryptoProvider, parameters) as ICryptoTransform;
-
-            return cryptoTransform;
+            return methodInfo.Invoke(cryptoProvider, parameters) as ICryptoTransform;
         }
 
         public static ICryptoTransform CreateWeakDecryptor(this DESCryptoServiceProvider cryptoProvider)
