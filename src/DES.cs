@@ -68,7 +68,7 @@ namespace firmware_dl
             return list.ToArray();
         }
         /// <summary>
-        /// 创建不严格的 ICryptoTransfrom
+        /// 创建不严格的 ICryptoTransform
         /// </summary>
         /// <param name="cryptoProvider"></param>
         /// <param name="key"></param>
