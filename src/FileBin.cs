@@ -44,21 +44,21 @@ namespace firmware_dl
         {
             if (fsBin == null)
                 return null;
-            long lenth = 0;
+            long length = 0;
             byte[] bt = new byte[size];
             if (addr <= fsBin.Length)
             {
                 if (addr + size > fsBin.Length)
                 {
-                    lenth = fsBin.Length - addr;
+                    length = fsBin.Length - addr;
                 }
                 else
                 {
-                    lenth = size;
+                    length = size;
                 }
                 fsBin.Seek(addr, SeekOrigin.Begin);
-                int zf = fsBin.Read(bt, 0, (int)lenth);
-                return bt.Take(zf).ToArray();
+                int read = fsBin.Read(bt, 0, (int)length);
+                return bt.Take(read).ToArray();
             }
             else
             {
