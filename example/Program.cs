@@ -45,7 +45,7 @@ namespace firmware_dl
                 Can.VCI_Transmit(t, d, c, ref frames[0], 2);
             }
 
-            uint n = Can.VCI_Receive(t, d, c, ref Can.m_recobj[0], 1000, 0);
+            uint n = Can.VCI_Receive(t, d, c, ref Can.m_recobj[0], (uint)Can.m_recobj.Length, 0);
             for (int i = 0; i < n; i++)
             {
                 VCI_CAN_OBJ f = Can.m_recobj[i];

@@ -29,7 +29,7 @@ namespace firmware_dl
             Assert.Equal(1u, Can.VCI_StartCAN(t, d, c));
             Assert.Equal(2u, Can.VCI_Transmit(t, d, c, ref frames[0], 2));
             Assert.Equal(2u, Can.VCI_GetReceiveNum(t, d, c));
-            Assert.Equal(2u, Can.VCI_Receive(t, d, c, ref Can.m_recobj[0], 1000, 0));
+            Assert.Equal(2u, Can.VCI_Receive(t, d, c, ref Can.m_recobj[0], (uint)Can.m_recobj.Length, 0));
             for (int i = 0; i < 2; i++)
             {
                 Assert.Equal(frames[i].ID, Can.m_recobj[i].ID);
